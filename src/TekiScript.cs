@@ -1,0 +1,3 @@
+public class TekiScript : BaseTekiScript {
+	public PlayerScript PlayerSc;
+}
