@@ -10,17 +10,19 @@ public class BattleManagerScript : MonoBehaviour
     public EN_TUTORIAL_KIND TutoKind;
     public int StageNo;
 
-    [SerializeField] StageStartStoryScript StorySc;
+    [SerializeField] GameObject PreStoryObj;
+    [SerializeField] GameObject StoryOyaObj;
     [SerializeField] TutorialScript TutorialSc;
     [SerializeField] GameObject PrePauseDialogObj;
     [SerializeField] GameObject PauseOyaObj;
 
     void Start()
     {
-        // ストーリーが無ければ消して、ストーリー終了と同じ処理へ
-        if (!StorySc.SetStoryData(StageNo, StageNo + 1, gameObject))
+        // ストーリーを出す。無ければ消して、ストーリー終了と同じ処理へ
+        GameObject StoryObj = Instantiate(PreStoryObj, StoryOyaObj.transform);
+        if (!StoryObj.GetComponent<StageStartStoryScript>().SetStoryData(StageNo, StageNo + 1, gameObject))
         {
-            Destroy(StorySc.gameObject);
+            Destroy(StoryObj);
             StoryEnd();
         }
     }
