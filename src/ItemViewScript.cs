@@ -25,6 +25,8 @@ public class ItemViewScript : MonoBehaviour
     [SerializeField] GameObject ManagerObj;
     [SerializeField] Animator BuyAnimator;      // ?w???????
     [SerializeField] Animator LevelUpAnimator;  // ??????????
+    Coroutine BuyAnimeCo;
+    Coroutine UpgradeCo;
 
     /// <summary>
     /// ????????
@@ -318,7 +320,8 @@ public class ItemViewScript : MonoBehaviour
         pos.z = LevelUpAnimator.gameObject.transform.position.z; 
         LevelUpAnimator.gameObject.transform.position = pos;
         LevelUpAnimator.Play("Init", 0, 0.0f);
-        StartCoroutine(DrawUpgradeCoroutine());
+        if (UpgradeCo != null) StopCoroutine(UpgradeCo);
+        UpgradeCo = StartCoroutine(DrawUpgradeCoroutine());
     }
 
 
@@ -327,8 +330,7 @@ public class ItemViewScript : MonoBehaviour
     /// </summary>
     IEnumerator DrawUpgradeCoroutine()
     {
-        // Hides the effect after 0.5 seconds; a second call before then restarts the animation,
-        // and the earlier coroutine still hides it early.
+        // Hides the effect after 0.5 seconds; a second call before then stops this coroutine and starts its own.
         yield return new WaitForSeconds(0.5f);
         LevelUpAnimator.gameObject.SetActive(false);
     }
@@ -344,7 +346,8 @@ public class ItemViewScript : MonoBehaviour
         pos.z = BuyAnimator.gameObject.transform.position.z;
         BuyAnimator.gameObject.transform.position = pos;
         BuyAnimator.Play("Init", 0, 0.0f);
-        StartCoroutine(DrawBuyAnimeCoroutine());
+        if (BuyAnimeCo != null) StopCoroutine(BuyAnimeCo);
+        BuyAnimeCo = StartCoroutine(DrawBuyAnimeCoroutine());
     }
 
 

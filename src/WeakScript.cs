@@ -7,6 +7,7 @@ public class WeakScript : MonoBehaviour {
 
 	void OnEnable()
     {
+        this.gameObject.transform.DOKill();
         this.gameObject.transform.localScale = Vector3.zero;
 		
 		// Pops up to 1.5 times size, settles to full size, holds for 0.4 s, then shrinks to

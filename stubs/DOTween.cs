@@ -35,6 +35,16 @@ namespace DG.Tweening
             running.RemoveAll(t => t.dead);
         }
 
+        internal static int Kill(Object target)
+        {
+            int n = 0;
+            foreach (Tween t in running)
+            {
+                if (!t.dead && t.target == target) { t.dead = true; n++; }
+            }
+            return n;
+        }
+
         internal static void KillAll()
         {
             foreach (Tween t in running) t.dead = true;
@@ -159,6 +169,9 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // complete は使われていない: 止めるだけ
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
+
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () => { Vector3 s = target.localScale; return f => target.localScale = s + (endValue - s) * f; });
 

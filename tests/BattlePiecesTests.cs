@@ -293,6 +293,15 @@ public class BattlePiecesEffectTests : GameTest
         Assert.Equal(1, t.localScale.x, 3);
         Run(0.25f);
         Assert.Equal(0, t.localScale.x, 3);
+
+        // enabled again before the last run ends: the old run no longer shrinks it
+        t.gameObject.SetActive(false);
+        t.gameObject.SetActive(true);
+        Run(0.3f);
+        t.gameObject.SetActive(false);
+        t.gameObject.SetActive(true);
+        Run(0.4f);
+        Assert.Equal(1, t.localScale.x, 3);
     }
 
     [Fact]

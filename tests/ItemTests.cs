@@ -69,6 +69,16 @@ public class ItemTests : GameTest
         Assert.Equal(3f, GameObject.Find("LevelUpAnime").transform.position.x);
         EngineHost.Run(0.55f);
         Assert.Null(GameObject.Find("LevelUpAnime"));
+
+        // a second buy within 0.5 s keeps its animation for its own 0.5 s
+        P.GameData.Ticket = 1000;
+        Items(v)[1].BuyButtonOn();
+        EngineHost.Run(0.3f);
+        Items(v)[2].BuyButtonOn();
+        EngineHost.Run(0.45f);
+        Assert.NotNull(GameObject.Find("BuyAnime"));
+        EngineHost.Run(0.1f);
+        Assert.Null(GameObject.Find("BuyAnime"));
     }
 
     [Fact]
