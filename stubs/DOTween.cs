@@ -35,14 +35,12 @@ namespace DG.Tweening
             running.RemoveAll(t => t.dead);
         }
 
-        internal static int Kill(Object target)
+        internal static void Kill(Object target)
         {
-            int n = 0;
             foreach (Tween t in running)
             {
-                if (!t.dead && t.target == target) { t.dead = true; n++; }
+                if (t.target == target) t.dead = true;
             }
-            return n;
         }
 
         internal static void KillAll()
@@ -170,7 +168,7 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         // complete は使われていない: 止めるだけ
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
+        public static void DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
             => new Tweener(target, duration, () => { Vector3 s = target.localScale; return f => target.localScale = s + (endValue - s) * f; });
