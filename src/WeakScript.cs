@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class WeakScript : MonoBehaviour {
 
-	static TweenCallback pa; 
-
 	void OnEnable()
     {
         this.gameObject.transform.DOKill();
