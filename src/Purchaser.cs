@@ -229,8 +229,8 @@ public class Purchaser : SingletonMonoBehaviour<Purchaser>, IStoreListener
             ViewKakinWaitDialog();
 
             //  取引の記録を復元します
-            var booponObject = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
-            booponObject.RestoreTransactions((result) =>
+            var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+            apple.RestoreTransactions((result) =>
             {
                 Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
 
@@ -451,15 +451,15 @@ public class Purchaser : SingletonMonoBehaviour<Purchaser>, IStoreListener
 
         PDataMSc.SaveData();
 
-        ShopManagerScript ScrpSc;
-        GameObject TestObj = GameObject.Find("ShopDialog");
-        if (TestObj != null)
+        ShopManagerScript ShopMSc;
+        GameObject ShopDialogObj = GameObject.Find("ShopDialog");
+        if (ShopDialogObj != null)
         {
-            ScrpSc = TestObj.GetComponent<ShopManagerScript>();
-            if (ScrpSc != null)
+            ShopMSc = ShopDialogObj.GetComponent<ShopManagerScript>();
+            if (ShopMSc != null)
             {
                 //  処理の再描画
-                ScrpSc.ReDrawBuyObj();
+                ShopMSc.ReDrawBuyObj();
             }
         }
         else
@@ -497,13 +497,13 @@ public class Purchaser : SingletonMonoBehaviour<Purchaser>, IStoreListener
         {
             // Only runs when dialog_flg is false; it redraws the shop again after the redraw
             // above.
-            if (TestObj != null)
+            if (ShopDialogObj != null)
             {
-                ScrpSc = TestObj.GetComponent<ShopManagerScript>();
-                if (ScrpSc != null)
+                ShopMSc = ShopDialogObj.GetComponent<ShopManagerScript>();
+                if (ShopMSc != null)
                 {
                     //  処理の再描画
-                    ScrpSc.ReDrawBuyObj();
+                    ShopMSc.ReDrawBuyObj();
                 }
             }
         }
