@@ -5,7 +5,7 @@ using UnityEngine;
 public class TekiTamaScript : MonoBehaviour {
 	//Colliderを動かした時に、即Hit判定となるのをなくすため
 	[SerializeField]float StartColliderTime;
-	Collider2D MyCollidr;
+	Collider2D MyCollider;
 
 	[SerializeField]float OnColliderTime = 99.0f;
 
@@ -28,20 +28,20 @@ public class TekiTamaScript : MonoBehaviour {
 	{
 		if(StartColliderTime > 0)
 		{
-			MyCollidr.enabled = false;
+			MyCollider.enabled = false;
 			yield return new WaitForSeconds(StartColliderTime);
-			MyCollidr.enabled = true;
+			MyCollider.enabled = true;
 		}
 
 		// After this time the collider is turned off for good. The default of 99 s usually lets
 		// the bullet leave the screen first.
 		yield return new WaitForSeconds(OnColliderTime);
-		MyCollidr.enabled = false;
+		MyCollider.enabled = false;
 	}
 
 	// Use this for initialization
 	void Start () {	
-		MyCollidr = this.gameObject.GetComponent<Collider2D>();
+		MyCollider = this.gameObject.GetComponent<Collider2D>();
 		StartCoroutine(ColliderFunc());
 	}
 
@@ -108,7 +108,7 @@ public class TekiTamaScript : MonoBehaviour {
 			{
 				PlayerSc.HpChange(-1);
 			}
-			MyCollidr.enabled = false;
+			MyCollider.enabled = false;
 			HitFlg = true;
 		}
 	}
